@@ -30,7 +30,7 @@ namespace VGMToolbox.util
 
                 stream.Position = offset;
 
-                while (length > 0 && (read = stream.Read(buffer, 0, (int)Math.Min(buffer.Length, length))) > 0)
+                while ((read = stream.Read(buffer, 0, (int)Math.Min(buffer.Length, length))) > 0)
                 {
                     output.Write(buffer, 0, read);
                     length -= read;
